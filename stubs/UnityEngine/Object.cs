@@ -53,7 +53,6 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         public int layer { get; set; }
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
 
         /// <summary>A RectTransform among the types takes the Transform's place.</summary>
         public GameObject(string name, params Type[] types)
