@@ -1,6 +1,6 @@
 /*
  * The player's coin wallet, kept in the save, and the feedback that plays when coins are
- * collected. The effect's art is a blank placeholder; the coin cue comes from the sound table.
+ * collected. The feedback has no visual effect here; it plays the coin cue from the sound table.
  */
 using System;
 
