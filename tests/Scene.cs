@@ -40,11 +40,11 @@ public abstract class Scene : IDisposable
                 clip = AudioClip.Create(groups[index], (int)(clipSeconds * 1000f), 1, 1000, false) });
     }
 
-    /// <summary>Runs frames and lists the queued cues heard, in order (clips shorter than a frame).</summary>
-    protected List<string> Heard(int frames = 20)
+    /// <summary>Runs 20 frames and lists the queued cues heard, in order (clips shorter than a frame).</summary>
+    protected List<string> Heard()
     {
         var heard = new List<string>();
-        for (int frame = 0; frame < frames; frame++)
+        for (int frame = 0; frame < 20; frame++)
         {
             Engine.Step(1f / 60f);
             var source = sounds.GetComponent<AudioSource>();
