@@ -43,16 +43,16 @@ public sealed class CardenLoadingBugs : MonoBehaviour
         visitors = new Visitor[Random.Range(2, 4)];
         for (int index = 0; index < visitors.Length; ++index)
         {
-            var object_ = new GameObject("Loading Bug",
+            var bugObject = new GameObject("Loading Bug",
                 typeof(RectTransform), typeof(Image));
-            object_.transform.SetParent(transform, false);
-            object_.layer = gameObject.layer;
-            var image = object_.GetComponent<Image>();
+            bugObject.transform.SetParent(transform, false);
+            bugObject.layer = gameObject.layer;
+            var image = bugObject.GetComponent<Image>();
             image.sprite = bugSprites[Random.Range(0, bugSprites.Length)];
             image.preserveAspect = true;
             image.raycastTarget = false;
 
-            var bug = new Visitor { rect = (RectTransform)object_.transform };
+            var bug = new Visitor { rect = (RectTransform)bugObject.transform };
             var trailObject = new GameObject("Loading Bug Dashed Trail",
                 typeof(RectTransform), typeof(CardenLoadingBugTrail));
             trailObject.transform.SetParent(transform, false);
