@@ -404,7 +404,7 @@ public sealed class CardHandGroups
         slots = new int[cards.Count];
         depths = new int[cards.Count];
         count = 0;
-        Dictionary<int, int> completedGroupChildren = new Dictionary<int, int>();
+        Dictionary<int, int> followerCounts = new Dictionary<int, int>();
         for (int index = 0; index < cards.Count; index++)
         {
             // Cards outside the open group get slot -1.
@@ -413,8 +413,8 @@ public sealed class CardHandGroups
             // Leaders take the next slot number, and followers share their leader's slot with
             // depths 1, 2 and so on in hand order. For a hand [A, x, B, C] where A, B and C form
             // one collapsed group, slots are 0,1,0,0, depths 0,0,1,2 and count is 2.
-            if (leader == index) { slots[index] = count++; completedGroupChildren[index] = 0; }
-            else { slots[index] = slots[leader]; depths[index] = ++completedGroupChildren[leader]; }
+            if (leader == index) { slots[index] = count++; followerCounts[index] = 0; }
+            else { slots[index] = slots[leader]; depths[index] = ++followerCounts[leader]; }
         }
         cachedViews = cards.ToArray(); cachedVersion = layoutVersion; cachedSlots = slots; cachedDepths = depths; cachedCount = count;
         // Returns true when fresh arrays were computed and false when the cached ones were handed
