@@ -143,10 +143,9 @@ public sealed class CardenLoadingBugs : MonoBehaviour
             // One dash every 14 screen pixels. Long frames add all the
             // intervening dashes rather than a single element per frame.
             const float SpacingSeconds = .012f;
-            // A 50 ms frame gives ceil(0.05 / 0.012) = 5 sub-samples. The cap equals the trail's
-            // capacity.
+            // A 50 ms frame gives ceil(0.05 / 0.012) = 5 sub-samples, capped at the trail's capacity.
             int segments = Mathf.Clamp(
-                Mathf.CeilToInt(Time.unscaledDeltaTime / SpacingSeconds), 1, 96);
+                Mathf.CeilToInt(Time.unscaledDeltaTime / SpacingSeconds), 1, CardenLoadingBugTrail.Capacity);
             // Staggered bugs with negative age drop no dashes until they start moving.
             for (int segment = 1; segment <= segments && bug.age > 0f; ++segment)
             {
@@ -178,7 +177,7 @@ public sealed class CardenLoadingBugTrail : MaskableGraphic
     /// Dashes live in a ring buffer of this size; when full, each new dash overwrites the oldest
     /// slot.
     /// </summary>
-    const int Capacity = 96;
+    public const int Capacity = 96;
     const float Lifetime = 1.35f;
     readonly Vector2[] positions = new Vector2[Capacity];
     readonly Vector2[] directions = new Vector2[Capacity];
