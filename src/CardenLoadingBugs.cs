@@ -56,8 +56,8 @@ public sealed class CardenLoadingBugs : MonoBehaviour
             var trailObject = new GameObject("Loading Bug Dashed Trail",
                 typeof(RectTransform), typeof(CardenLoadingBugTrail));
             trailObject.transform.SetParent(transform, false);
-            // Beneath every bug, including bugs later in the visitor array.
             trailObject.layer = gameObject.layer;
+            // Beneath every bug, including bugs later in the visitor array.
             trailObject.transform.SetAsFirstSibling();
             bug.trail = trailObject.GetComponent<CardenLoadingBugTrail>();
             bug.trail.raycastTarget = false;
